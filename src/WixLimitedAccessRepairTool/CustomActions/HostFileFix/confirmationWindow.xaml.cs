@@ -454,7 +454,8 @@ namespace HostFileFix
                     {
                         Marshal.StringToHGlobalAnsi("lm.licensing.example"),
                         Marshal.StringToHGlobalAnsi("na2m-stg2.licensing.example"),
-                        Marshal.StringToHGlobalAnsi("lmlicenses.wip4.licensing.example")
+                        Marshal.StringToHGlobalAnsi("lmlicenses.wip4.licensing.example"),
+                        IntPtr.Zero
                     };
 					int value = pAdobeHFCLibCleanHostFileForDomains(domainList, ref outCleanupInfo);
 					sendVulcanMessage();
