@@ -70,7 +70,9 @@ int Adobe_HFCLib_CleanHostFileForDomains(const char** cleanupURL, Adobe_HFCLib_C
     if (removed > 0)
     {
         std::ofstream output(hostsPath, std::ios::binary | std::ios::trunc);
-        if (!(output << kept) || !output.flush())
+        output << kept;
+        output.close();
+        if (!output)
             return 3;
     }
     cleanupInfo->numOfEntriesRemoved = removed;
