@@ -131,6 +131,7 @@ namespace HostFileFix
 
         private bool GetCertificateCommonName(IntPtr certificateContext, ref StringBuilder outCANameStr)
         {
+            outCANameStr.EnsureCapacity(1024);
             uint bufSize = NativeMethods.CertGetNameString(certificateContext, 4, 0, IntPtr.Zero, outCANameStr, 1024);
             if (bufSize != 0)
             {
