@@ -68,7 +68,7 @@ namespace HostFileFix
             bool send_ret = true;
             Logger l_Logger = new Logger();
 
-            Boolean test = NativeMethods.SetDllDirectory(@"Resources\\");
+            NativeMethods.SetDllDirectory(@"Resources\\");
             // Get a handle to the DLL module.
             IntPtr hVulcanWrapDLL = NativeMethods.LoadLibrary("VulcanWrapperHF.DLL");
             // Load the library if found
@@ -77,9 +77,7 @@ namespace HostFileFix
             {
                 if (hVulcanWrapDLL != IntPtr.Zero)
                 {
-                    String s1 = "' Info ::'";
-                    String s2 = "Adobe Host File Fix Tool:  VulcanWrapper Dll Loaded Successfully";
-                    l_Logger.LogMessage(s1, s2);
+                    l_Logger.LogMessage("' Info ::'", "Adobe Host File Fix Tool:  VulcanWrapper Dll Loaded Successfully");
 
                     // Find DLL entry point using GetProcAddress -- VulcanWrapper
                     IntPtr VulcanBroadcastProcAddress = NativeMethods.GetProcAddress(hVulcanWrapDLL, "broadcastHFVulcanEvent");
@@ -87,16 +85,12 @@ namespace HostFileFix
                                                                                  System.Runtime.InteropServices.Marshal.GetDelegateForFunctionPointer(VulcanBroadcastProcAddress, typeof(Adobe_VulcanLib_BroadcastEvent));
 
                     send_ret = pVulcanBroadcastProcAddress();
-                    String s3 = "' Info ::'";
-                    String s4 = "Adobe Host File Fix Tool:  Vulcan Message sent Successfully";
-                    l_Logger.LogMessage(s3, s4);
+                    l_Logger.LogMessage("' Info ::'", "Adobe Host File Fix Tool:  Vulcan Message sent Successfully");
                 }
                 else
                 {
-                    String s1 = "' Error ::'";
-                    String s2 = "Adobe Host File Fix Tool:  VulcanWrapper Dll Not Found";
                     // Set error
-                    l_Logger.LogMessage(s1, s2);
+                    l_Logger.LogMessage("' Error ::'", "Adobe Host File Fix Tool:  VulcanWrapper Dll Not Found");
                 }
             }
             catch (System.Exception e)
@@ -441,9 +435,7 @@ namespace HostFileFix
             {
 				if (hLibrary != IntPtr.Zero)
 				{
-					String s1 = "' Info ::'";
-					String s2 = "Adobe Host File Fix Tool:  Dll Loaded Successfully";
-					l_Logger.LogMessage(s1, s2);
+					l_Logger.LogMessage("' Info ::'", "Adobe Host File Fix Tool:  Dll Loaded Successfully");
 
 					// Find DLL entry point using GetProcAddress
 					IntPtr fnAdobeHFCLibCleanHostFileForDomains = NativeMethods.GetProcAddress(hLibrary, "Adobe_HFCLib_CleanHostFileForDomains");
@@ -484,8 +476,7 @@ namespace HostFileFix
 			String stringToDisplay = Resource1.Completion;
 
 			// prefixing the string with the number of entries removed
-			String outString = "";
-            outString = string.Format("{0}{1}", outCleanupInfo.numOfEntriesRemoved, stringToDisplay);
+			String outString = string.Format("{0}{1}", outCleanupInfo.numOfEntriesRemoved, stringToDisplay);
 
 			// create the next window after an OK
 			CompletionWindow completedWindow = new CompletionWindow();
