@@ -20,9 +20,7 @@ namespace HostFileFix
         private void closeButtonClick(object sender, RoutedEventArgs e)
         {
 			Logger l_Logger = new Logger();
-			string s1 = "' Info ::'";
-			string s2 = "Adobe Host File Fix Tool:  Completed Successfully";
-			l_Logger.LogMessage(s1, s2);
+			l_Logger.LogMessage("' Info ::'", "Adobe Host File Fix Tool:  Completed Successfully");
             Application thisApp = new Application();
             thisApp.closeApplication();
         }

@@ -19,29 +19,23 @@ namespace HostFileFix
 			InitializeComponent();
 
 			Logger l_Logger = new Logger();
-			String s1 = "' Info ::'";
-			String s2 = "Adobe Host File Fix Tool : Starting Logging";
-			l_Logger.LogMessage(s1, s2);
+			l_Logger.LogMessage("' Info ::'", "Adobe Host File Fix Tool : Starting Logging");
 
-            String dataStr1 = @File.ReadAllText(@"Resources\\en_US.txt", Encoding.UTF8);
-            textEulaBlock.Text = dataStr1;
+            textEulaBlock.Text = File.ReadAllText(@"Resources\\en_US.txt", Encoding.UTF8);
 
             //Getting current culture
-            CultureInfo CurrentCulture = CultureInfo.CurrentUICulture;
-            if (CurrentCulture.ToString().Contains("ja-"))
+            CultureInfo currentUICulture = CultureInfo.CurrentUICulture;
+            if (currentUICulture.ToString().Contains("ja-"))
             {
-                String dataStr2 = @File.ReadAllText(@"Resources\\ja_JP.txt", Encoding.UTF8); 
-                textEulaBlock.Text = dataStr2;
+                textEulaBlock.Text = File.ReadAllText(@"Resources\\ja_JP.txt", Encoding.UTF8);
             }
-            else if (CurrentCulture.ToString().Contains("fr-"))
+            else if (currentUICulture.ToString().Contains("fr-"))
             {
-                String dataStr2 = @File.ReadAllText(@"Resources\\fr_FR.txt", Encoding.UTF8); 
-                textEulaBlock.Text = dataStr2;
+                textEulaBlock.Text = File.ReadAllText(@"Resources\\fr_FR.txt", Encoding.UTF8);
             }
-            else if (CurrentCulture.ToString().Contains("de-"))
+            else if (currentUICulture.ToString().Contains("de-"))
             {
-                String frDE = @File.ReadAllText(@"Resources\\de_DE.txt", Encoding.UTF8); 
-                textEulaBlock.Text = frDE;
+                textEulaBlock.Text = File.ReadAllText(@"Resources\\de_DE.txt", Encoding.UTF8);
             }
         }
 
